@@ -466,6 +466,12 @@ public class IngameUIController : MonoBehaviour {
     public GameObject dialog;
     public void ShowRateDialog()
     {
+        // Every third finished game asks for a rating until the player rates or chooses never.
+        playcount++;
+        if (rateGame == 0 && playcount % 3 == 0)
+        {
+            dialog.SetActive(true);
+        }
     }
     public void Rate()
     {
@@ -609,7 +615,7 @@ public class IngameUIController : MonoBehaviour {
         //name + weapon + state
 
         buttonVideoPurchase.SetActive(selectingHero.videoPrice > 0);
-        buttonInappPurchase.SetActive(videoPrice == 0);
+        buttonInappPurchase.SetActive(selectingHero.videoPrice == 0);
         int percent = 0;
         if (!string.IsNullOrEmpty(GameConfig.DiscountIDs))
         {
@@ -751,7 +757,7 @@ public class IngameUIController : MonoBehaviour {
         //name + weapon + state
 
         buttonVideoPurchase.SetActive(selectingHero.videoPrice > 0);
-        buttonInappPurchase.SetActive(videoPrice == 0);
+        buttonInappPurchase.SetActive(selectingHero.videoPrice == 0);
         int percent = 0;
         if (!string.IsNullOrEmpty(GameConfig.DiscountIDs))
         {
@@ -881,9 +887,10 @@ public class IngameUIController : MonoBehaviour {
     public void UnlockCoinTry()
     {
 
-        // This unlocks the world once the coin check passes.
+        // This takes the world's price and unlocks it once the coin check passes.
         if (ShopAllUI.instance.coinUI.coinShow.CheckEnoughCoin(priceMapCoin))
         {
+            GameData.instance.Coin -= priceMapCoin;
             GameData.instance.SaveNewWorldUnlock(GameConfig.instance.TryFreeMap, 0);
             GameplayController.instance.ToMenu();
         }

@@ -229,11 +229,11 @@ public class SaleOffUI : MonoBehaviour
 
     // baseHealth 10 fills half the bar (10 / 20).
     sprHealth.fillAmount = selectingHero.baseHealth / 20f;
-    sprDamage.fillAmount = selectingHero.baseHealth / 15f;
+    sprDamage.fillAmount = selectingHero.baseDamage / 15f;
 
     // baseHealth 10 shows "100".
     lbHealthAmount.text = string.Empty + selectingHero.baseHealth * 10;
-    lbDamageAmount.text = string.Empty + selectingHero.baseHealth;
+    lbDamageAmount.text = string.Empty + selectingHero.baseDamage;
 
     // The collider stays off for the first two seconds; ReEnable restores it.
     maskBox.enabled = false;
@@ -415,10 +415,10 @@ public class SaleOffUI : MonoBehaviour
     sprIcon.transform.localScale = Vector3.one * 1.8f;
 
     sprHealth.fillAmount = selectingHero.baseHealth / 20f;
-    sprDamage.fillAmount = selectingHero.baseHealth / 15f;
+    sprDamage.fillAmount = selectingHero.baseDamage / 15f;
 
     lbHealthAmount.text = string.Empty + selectingHero.baseHealth * 10;
-    lbDamageAmount.text = string.Empty + selectingHero.baseHealth;
+    lbDamageAmount.text = string.Empty + selectingHero.baseDamage;
 
     maskBox.enabled = false;
     Invoke("ReEnable", 2);

@@ -1,0 +1,19 @@
+// Stand-in for NGUI's TweenPosition: tweens transform.localPosition from `from` to `to`.
+using UnityEngine;
+
+public class TweenPosition : UITweener
+{
+    public Vector3 from;
+
+    public Vector3 to;
+
+    public override void SetStartToCurrentValue()
+    {
+        from = transform.localPosition;
+    }
+
+    protected override void OnUpdate(float factor)
+    {
+        transform.localPosition = Vector3.Lerp(from, to, factor);
+    }
+}

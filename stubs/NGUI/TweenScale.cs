@@ -1,0 +1,19 @@
+// Stand-in for NGUI's TweenScale: tweens transform.localScale from `from` to `to`.
+using UnityEngine;
+
+public class TweenScale : UITweener
+{
+    public Vector3 from = Vector3.one;
+
+    public Vector3 to = Vector3.one;
+
+    public override void SetStartToCurrentValue()
+    {
+        from = transform.localScale;
+    }
+
+    protected override void OnUpdate(float factor)
+    {
+        transform.localScale = Vector3.Lerp(from, to, factor);
+    }
+}
