@@ -19,20 +19,16 @@ public class Bullet : MonoBehaviour
 
 	public void SetVelocity ()
 	{
-		Rigidbody rb = GetComponent<Rigidbody> ();
-		if (rb != null)
-			rb.velocity = transform.right * speed;
+		GetComponent<Rigidbody> ().velocity = transform.right * speed;
 	}
 
 	void OnCollisionEnter (Collision collision)
 	{
 		StickmanPart part = collision.gameObject.GetComponent<StickmanPart> ();
 		if (part != null) {
-			if (part.stickman == null || !part.stickman.isAlive || (shooter != null && part.stickman.allyFlag == shooter.allyFlag))
+			if (!part.stickman.isAlive || (shooter != null && part.stickman.allyFlag == shooter.allyFlag))
 				return;
-			Rigidbody rb = GetComponent<Rigidbody> ();
-			Vector3 dir = (rb != null && rb.velocity != Vector3.zero) ? rb.velocity.normalized : transform.right;
-			part.DirectHit (transform.position, dir, damage, shooter);
+			part.DirectHit (transform.position, transform.right, damage, shooter);
 			if (destroyOnHit)
 				Destroy (gameObject);
 			return;

@@ -35,7 +35,7 @@ public class CauGai : MonoBehaviour
 		if (!swinging)
 			return;
 		StickmanPart part = collision.gameObject.GetComponent<StickmanPart> ();
-		if (part == null || part.stickman == null || !part.stickman.isAlive)
+		if (part == null || !part.stickman.isAlive)
 			return;
 		Vector3 dir = (part.transform.position - transform.position).normalized;
 		part.DirectHit (part.transform.position, dir, damage, null);

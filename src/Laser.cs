@@ -7,19 +7,13 @@ public class Laser : MonoBehaviour
 {
 	public GameObject beam;
 
-	GameObject Beam {
-		get {
-			return beam != null ? beam : gameObject;
-		}
-	}
-
 	public void ShowLaser ()
 	{
-		Beam.SetActive (true);
+		beam.SetActive (true);
 	}
 
 	public void HideLaser ()
 	{
-		Beam.SetActive (false);
+		beam.SetActive (false);
 	}
 }

@@ -49,27 +49,6 @@ public class Stickman : MonoBehaviour
 	public System.Action<Stickman, Vector3> OnStickmaAttack;
 	public System.Action<Stickman, Stickman> OnStickmanDie;
 
-	void Awake ()
-	{
-		if (movement == null)
-			movement = GetComponent<StickmanMovement> ();
-		if (Holder == null)
-			Holder = GetComponentInChildren<StickmanHolder> ();
-		if (stepSource == null)
-			stepSource = GetComponent<AudioSource> ();
-		if (listStickmanPart == null || listStickmanPart.Count == 0)
-			listStickmanPart = new List<StickmanPart> (GetComponentsInChildren<StickmanPart> (true));
-		foreach (StickmanPart p in listStickmanPart) {
-			p.stickman = this;
-			if (torso == null && p.name == "torso")
-				torso = p.transform;
-			if (hip == null && p.name == "hip")
-				hip = p.transform;
-			if (head == null && p.name == "head")
-				head = p.transform;
-		}
-	}
-
 	void Update ()
 	{
 		if (isBot || specialAttackTime <= 0f)
@@ -121,20 +100,16 @@ public class Stickman : MonoBehaviour
 
 	public void ShowPlayer ()
 	{
-		if (playerMarker != null)
-			playerMarker.SetActive (true);
+		playerMarker.SetActive (true);
 	}
 
 	public void HidePlayer ()
 	{
-		if (playerMarker != null)
-			playerMarker.SetActive (false);
+		playerMarker.SetActive (false);
 	}
 
 	public void SetChamThan ()
 	{
-		if (stickchamthan == null)
-			return;
 		stickchamthan.SetActive (true);
 		CancelInvoke ("HideChamThan");
 		Invoke ("HideChamThan", 1.5f);
@@ -170,20 +145,14 @@ public class Stickman : MonoBehaviour
 			else
 				r.color = torso;
 		}
-		if (maskRenderer != null)
-			maskRenderer.color = mask;
-		if (dai != null)
-			dai.color = x7;
+		maskRenderer.color = mask;
+		dai.color = x7;
 		SetMarkerColor (zone);
 	}
 
 	void SetMarkerColor (Color zone)
 	{
-		if (playerMarker == null)
-			return;
-		SpriteRenderer r = playerMarker.GetComponent<SpriteRenderer> ();
-		if (r != null)
-			r.color = zone;
+		playerMarker.GetComponent<SpriteRenderer> ().color = zone;
 	}
 
 	public void SetCostume (int c)
@@ -198,11 +167,8 @@ public class Stickman : MonoBehaviour
 
 	static void ShowOnly (GameObject[] list, int index)
 	{
-		if (list == null)
-			return;
 		for (int i = 0; i < list.Length; i++) {
-			if (list [i] != null)
-				list [i].SetActive (i == index);
+			list [i].SetActive (i == index);
 		}
 	}
 
@@ -222,7 +188,7 @@ public class Stickman : MonoBehaviour
 
 	public void PlayStepSound ()
 	{
-		if (stepSource == null || stepClip == null || GameConfig.instance.Sound <= 0)
+		if (GameConfig.instance.Sound <= 0)
 			return;
 		stepSource.volume = GameConfig.instance.Sound;
 		stepSource.PlayOneShot (stepClip);
@@ -231,8 +197,6 @@ public class Stickman : MonoBehaviour
 	public void SetIngnoreColliders (Collider[] cols, bool ignore)
 	{
 		foreach (StickmanPart p in listStickmanPart) {
-			if (p.PartCollider == null)
-				continue;
 			foreach (Collider c in cols) {
 				if (c != null)
 					Physics.IgnoreCollision (p.PartCollider, c, ignore);

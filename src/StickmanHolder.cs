@@ -12,14 +12,6 @@ public class StickmanHolder : MonoBehaviour
 	public System.Action<Weapon> OnPickupWeapon;
 	public System.Action OnDropWeapon;
 
-	void Awake ()
-	{
-		if (part == null)
-			part = GetComponentInParent<StickmanPart> ();
-		if (holdTransform == null)
-			holdTransform = transform;
-	}
-
 	bool IsPlayer {
 		get {
 			GameplayController gc = GameplayController.instance;

@@ -27,10 +27,6 @@ public class StickmanMovement : MonoBehaviour
 	void Awake ()
 	{
 		stickman = GetComponent<Stickman> ();
-		if (maintainHeight == null)
-			maintainHeight = GetComponentInChildren<MaintainHeight> ();
-		if (maintainHeight == null)
-			maintainHeight = gameObject.AddComponent<MaintainHeight> ();
 	}
 
 	void Update ()
@@ -46,7 +42,7 @@ public class StickmanMovement : MonoBehaviour
 
 	Rigidbody Body {
 		get {
-			if (hipBody == null && stickman.hip != null)
+			if (hipBody == null)
 				hipBody = stickman.hip.GetComponent<Rigidbody> ();
 			return hipBody;
 		}
@@ -62,10 +58,8 @@ public class StickmanMovement : MonoBehaviour
 	{
 		freeze = true;
 		foreach (StickmanPart p in stickman.listStickmanPart) {
-			if (p.RBody != null) {
-				p.RBody.velocity = Vector3.zero;
-				p.RBody.angularVelocity = Vector3.zero;
-			}
+			p.RBody.velocity = Vector3.zero;
+			p.RBody.angularVelocity = Vector3.zero;
 		}
 	}
 
@@ -76,8 +70,6 @@ public class StickmanMovement : MonoBehaviour
 
 	public void Standing ()
 	{
-		if (Body == null)
-			return;
 		Vector3 v = Body.velocity;
 		v.x = 0f;
 		Body.velocity = v;
@@ -88,13 +80,12 @@ public class StickmanMovement : MonoBehaviour
 		if (!CanAct || dir == 0f)
 			return;
 		lookSide = Mathf.Sign (dir);
-		if (Body != null)
-			Body.AddForce (new Vector3 (lookSide * moveForce, 0f, 0f));
+		Body.AddForce (new Vector3 (lookSide * moveForce, 0f, 0f));
 	}
 
 	public void Jump ()
 	{
-		if (CanAct && Body != null)
+		if (CanAct)
 			Body.AddForce (Vector3.up * jumpForce, ForceMode.Impulse);
 	}
 

@@ -15,27 +15,23 @@ public class StickmanPart : MonoBehaviour
 	{
 		RBody = GetComponent<Rigidbody> ();
 		PartCollider = GetComponent<Collider> ();
-		if (stickman == null)
-			stickman = GetComponentInParent<Stickman> ();
 	}
 
 	public void DirectHit (Vector3 pos, Vector3 dir, int damage, Stickman attacker)
 	{
-		if (!canGetHit || stickman == null)
+		if (!canGetHit)
 			return;
-		if (RBody != null) {
-			float force = (attacker != null && attacker.movement != null) ? attacker.movement.attackForce : hitForce;
-			RBody.AddForce (dir * force, ForceMode.Impulse);
-		}
+		float force = attacker != null ? attacker.movement.attackForce : hitForce;
+		RBody.AddForce (dir * force, ForceMode.Impulse);
 		stickman.TakeDamage (attacker, damage, this);
 	}
 
 	void OnCollisionEnter (Collision collision)
 	{
-		if (stickman == null || !stickman.isAlive || stickman.movement == null || !stickman.movement.nonWeaponAttack)
+		if (!stickman.isAlive || !stickman.movement.nonWeaponAttack)
 			return;
 		StickmanPart other = collision.gameObject.GetComponent<StickmanPart> ();
-		if (other == null || other.stickman == null || !other.stickman.isAlive || other.stickman.allyFlag == stickman.allyFlag)
+		if (other == null || !other.stickman.isAlive || other.stickman.allyFlag == stickman.allyFlag)
 			return;
 		Vector3 dir = (other.transform.position - transform.position).normalized;
 		other.DirectHit (transform.position, dir, (int)(stickman.unarmedAttackDamage * stickman.hitMultiplier), stickman);

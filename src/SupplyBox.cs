@@ -14,10 +14,8 @@ public class SupplyBox : MonoBehaviour
 	public void SetBox (SUPPLY_TYPE t)
 	{
 		type = t;
-		if (weaponIcon != null)
-			weaponIcon.SetActive (t == SUPPLY_TYPE.WEAPON);
-		if (boosterIcon != null)
-			boosterIcon.SetActive (t == SUPPLY_TYPE.BOOSTER);
+		weaponIcon.SetActive (t == SUPPLY_TYPE.WEAPON);
+		boosterIcon.SetActive (t == SUPPLY_TYPE.BOOSTER);
 	}
 
 	public void TakeDamage (Stickman attacker)
@@ -36,7 +34,7 @@ public class SupplyBox : MonoBehaviour
 		rewarded = true;
 		GameplayController gc = GameplayController.instance;
 		if (type == SUPPLY_TYPE.WEAPON) {
-			if (gc != null && s != null)
+			if (s != null)
 				gc.CreateRandomWeapon (s);
 		} else {
 			GameData data = GameData.instance;
@@ -54,8 +52,7 @@ public class SupplyBox : MonoBehaviour
 				data.WeaponBooster += 1;
 				break;
 			}
-			if (gc != null && gc.ingameUI != null)
-				gc.ingameUI.SetBoosters (data.HealBooster, data.ShieldBooster, data.BuffBooster, data.WeaponBooster);
+			gc.ingameUI.SetBoosters (data.HealBooster, data.ShieldBooster, data.BuffBooster, data.WeaponBooster);
 		}
 		Destroy (gameObject);
 	}
