@@ -29,6 +29,7 @@ public class MenuUI : MonoBehaviour
         for (int w = 0; w < GameData.instance.GetWorldCount(); w++)
         {
             WorldItem item = Instantiate(worldItemPrefab, worldGrid.transform);
+            item.name = "World" + (w + 1);
             item.gameObject.SetActive(true);
             int levels = GameData.instance.GetLevelCount(w);
             int stars = 0;
