@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -33,10 +34,10 @@ public abstract class GameTest : IDisposable
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                if (f.IsLiteral || f.IsInitOnly && f.FieldType.GetMethod("Clear") == null) continue;
+                if (f.IsLiteral || f.IsInitOnly) continue;
                 if (f.FieldType == t) f.SetValue(null, null);
                 else if (f.FieldType.IsEnum) f.SetValue(null, Activator.CreateInstance(f.FieldType));
-                else if (f.IsInitOnly || f.FieldType.Name.StartsWith("Queue")) f.FieldType.GetMethod("Clear").Invoke(f.GetValue(null), null);
+                else if (f.GetValue(null) is Queue<Action> queue) queue.Clear();
             }
         }
         Host.Start();
