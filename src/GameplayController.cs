@@ -157,6 +157,8 @@ public class GameplayController : MonoBehaviour
 
         CancelInvoke("Count");
 
+        CancelInvoke("SpawnOneWeapon");
+
         CreateEvironment();
 
         lbWinOrLoose.text = string.Empty;
@@ -418,6 +420,7 @@ public class GameplayController : MonoBehaviour
             {
                 ineedhelp = false;
                 skin = helpHeroID;
+                scale = helpHeroID == 2 ? 1.5f : 1f;
                 helpHeroing = true;
             }
 
@@ -717,7 +720,7 @@ public class GameplayController : MonoBehaviour
             {
                 // Spawning stops once every bot spawn point is used, so bots beyond the number of
                 // points are not spawned.
-                if (tmpSpawnPosition.Count == 0) return;
+                if (tmpSpawnPosition.Count == 0) break;
 
                 // A wave of -1 spawns every bot regardless of its order; otherwise only bots of
                 // the current wave are spawned.
@@ -727,8 +730,8 @@ public class GameplayController : MonoBehaviour
                     if (bot.position == -1 || tmpPlayingwave > 0)
                     {
                         // In wave 0 a random point is taken. In later waves GetSpawnPosition picks
-                        // a point at least 8 units from every stickman, and it returns null when
-                        // no point qualifies.
+                        // a point at least 8 units from every stickman, or any point when none
+                        // qualifies.
                         spawnTransform = GetSpawnPosition(tmpSpawnPosition, tmpPlayingwave == 0);
                     }
                     else
@@ -775,7 +778,7 @@ public class GameplayController : MonoBehaviour
             List<Transform> tmpSpawnPosition = mapController.usingPrefab.botSpawnPosition.ShadowCopy();
             foreach (var bot in mapController.data.bots)
             {
-                if (tmpSpawnPosition.Count == 0) return;
+                if (tmpSpawnPosition.Count == 0) break;
 
                 if (tmpPlayingwave == -1 || (tmpPlayingwave != -1 && bot.order == tmpPlayingwave))
                 {
@@ -904,6 +907,10 @@ public class GameplayController : MonoBehaviour
                     break;
                 }
             }
+
+            // When every point lies within 8 units of a stickman, any point is taken, as with empty.
+            if (chosenTransform == null)
+                chosenTransform = tList[UnityEngine.Random.Range(0, tList.Count)];
         }
 
         return chosenTransform;
@@ -1337,9 +1344,13 @@ public class GameplayController : MonoBehaviour
             controlStickman = stickman;
             stickman.ShowPlayer();
 
-            // For the player, the hp argument overrides the level-based hero health set above.
-            stickman.maxHealth = hp;
-            stickman.currentHealth = hp;
+            // For the player, the hp argument sets the health unless a hero skin set its
+            // level-based health above.
+            if (skin == -1)
+            {
+                stickman.maxHealth = hp;
+                stickman.currentHealth = hp;
+            }
         }
         else
         {

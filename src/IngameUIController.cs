@@ -985,8 +985,8 @@ public class IngameUIController : MonoBehaviour {
             sprDown.MakePixelPerfect();
         }
 
-        // currentStickmanMovement is not null-checked here, unlike in Update.
-        stickController.currentStickmanMovement.Jump();
+        if (stickController.currentStickmanMovement != null)
+            stickController.currentStickmanMovement.Jump();
     }
 
     public void ButtonDown()

@@ -29,6 +29,7 @@ public class LuckySpinUI : MonoBehaviour
 
     Coroutine spinningcoro;
     SpinSlot savePrize;
+    bool saveFree;
 
     private MenuUI mUI;
 
@@ -93,7 +94,7 @@ public class LuckySpinUI : MonoBehaviour
         panel.SetActive(false);
         
         // Closing mid-spin stops the animation but still grants the prize saved in StartSpin, so
-        // it is not lost.
+        // it is not lost. Once the wheel has stopped (phase 2), coroSpin has granted it already.
         if (spinningcoro != null)
         {
             StopCoroutine(spinningcoro);
@@ -101,16 +102,18 @@ public class LuckySpinUI : MonoBehaviour
 
         if (spinning)
         {
-            Reward(savePrize);
+            if (phase < 2)
+                Reward(savePrize);
 
-            // The countdown is restarted here only when no free turn is left and the stored time
-            // is negative; coroSpin's own timestamp step is skipped once stopped.
-            if (freespinturns == 0 && GameData.instance.LastTimeFreeSpin < 0)
+            // The countdown of a free spin is restarted here, since coroSpin's own timestamp step
+            // is skipped once stopped.
+            if (saveFree)
             {
                 GameData.instance.LastTimeFreeSpin = Time.time;
                 tickicon.SetActive(false);
             }
 
+            backButton.SetActive(true);
             spinning = false;
         }
         ShopAllUI.instance.saleOffUI.RandomShowPanel();
@@ -141,14 +144,15 @@ public class LuckySpinUI : MonoBehaviour
         if (timeLeft <= 0)
         {
             groupTimer.SetActive(false);
-            // Set to 1, not incremented, so free turns never pile up while the timer sits at zero.
-            freespinturns = 1;
             lbTimeLeft.text = GameData.instance.usingLanguage["spinfreeready"].Value;
 
             // While spinning, both spin buttons stay hidden and the timer must not show them
-            // again.
+            // again, nor give back the turn of a free spin whose cooldown starts at its end.
             if (!spinning)
             {
+                // Set to 1, not incremented, so free turns never pile up while the timer sits at
+                // zero.
+                freespinturns = 1;
                 groupPayToSpin.SetActive(false);
                 groupFreeSpin.SetActive(true);
             }
@@ -247,6 +251,7 @@ public class LuckySpinUI : MonoBehaviour
         // The prize is fixed before the wheel moves; the animation only has to land on it.
         SpinSlot prize = getRandomPrize();
         savePrize = prize;
+        saveFree = free;
         spinning = true;
         spinSpeed = baseSpeed;
        

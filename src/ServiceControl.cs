@@ -28,8 +28,9 @@ public class ServiceControl : MonoBehaviour
 
   private void Start()
   {
-    // A later copy destroys itself, so defaults are set only by the first instance.
-    if (mInstance)
+    // A later copy destroys itself, so defaults are set only by the first instance. The field may
+    // already point here when Instance was read before this Start.
+    if (mInstance && mInstance != this)
     {
       Destroy(gameObject);
     }

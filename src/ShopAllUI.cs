@@ -142,7 +142,11 @@ public class ShopAllUI : MonoBehaviour
 
   public void DirectShowShopHero()
   {
-    ShowShopAll();
+    // As with the coin page, an open shop does not raise MenuLevel again.
+    if (!PanelAll.activeSelf)
+    {
+      ShowShopAll();
+    }
 
     scrView.transform.localPosition = new Vector3(-2560, scrView.transform.localPosition.y, scrView.transform.localPosition.z);
     scrView.panel.clipOffset = new Vector2(2560, 0);

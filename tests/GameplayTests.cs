@@ -72,6 +72,8 @@ public class GameplayTests : GameTest
         // Level 2: wave 0 and 1 together, then a map change brings wave 2.
         Do("click GameplayController.NextLevel");
         Assert.Equal("Forest Level [b]2[/b]", ui.worldPregame.text);
+        gc.controlStickman.transform.position = new Vector3(20, 1, 0); // near the spawn points at 15 and 25
+        Bot().transform.position = new Vector3(-20, 1, 0); // near those at -15 and -25
         Do("click GameplayController.StartGame");
         Wait(3.5f);
         Assert.Equal(3, gc.players.Count);
@@ -107,6 +109,10 @@ public class GameplayTests : GameTest
         Wait(3.5f);
         PunchBot();
         Assert.Equal(15, Data.Coin);
+        player.transform.position = new Vector3(20, 1, 0); // near the spawn points at 15 and 25
+        Do("click GameplayController.KillOneEnemy Player");
+        Wait(5);
+        Assert.Equal(4, gc.players.Count);
 
         Do("click GameplayController.KillOneEnemy Bot");
         Assert.True(gc.pcontinue.panel.activeSelf);
@@ -121,10 +127,10 @@ public class GameplayTests : GameTest
         Assert.False(player.isAlive);
         Assert.Equal("Game over", gc.lbWinOrLoose.text);
         Wait(2.1f);
-        Assert.Equal(2, Data.EndlessBest);
-        Assert.Equal("[b]2", gc.ingameUI.killEndless.text);
+        Assert.Equal(3, Data.EndlessBest);
+        Assert.Equal("[b]3", gc.ingameUI.killEndless.text);
         Assert.Equal("[b]" + gc.gameTimeRun, gc.ingameUI.timeEndless.text);
-        Assert.Equal("[b]2", gc.ingameUI.highScoreEndless.text);
+        Assert.Equal("[b]3", gc.ingameUI.highScoreEndless.text);
     }
 
     /// <summary>From the menu, starts a free trial with the given clicks and plays it until the loser dies.</summary>

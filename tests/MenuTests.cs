@@ -26,8 +26,11 @@ public class MenuTests : GameTest
     public void SplashWaitsThenLoadsTheMenuAndRegistersTheRemoteConfigDefaultsOnce()
     {
         Assert.Equal("splash", EngineLoop.CurrentScene);
+        Assert.Same(Find<ServiceControl>(), ServiceControl.Instance); // read before its Start
+        FirebaseRemoteConfig.Defaults.Clear();
         Wait(0.5f);
         Assert.Equal("splash", EngineLoop.CurrentScene);
+        Assert.Equal(6, FirebaseRemoteConfig.Defaults.Count);
         Wait(1f);
         Assert.Equal("menu", EngineLoop.CurrentScene);
         Assert.Single(Object.FindObjectsOfType<ServiceControl>());
@@ -127,6 +130,9 @@ public class MenuTests : GameTest
         Wait(12);
         Assert.True(Prizes() > prizes);
         Assert.Matches(@"^\[b\]19:[45]\d$", spin.lbTimeLeft.text);
+        Do("click LuckySpinUI.HideLuckySpin");
+        Do("click LuckySpinUI.ShowLuckySpin");
+        Assert.False(spin.groupFreeSpin.activeSelf);
         Data.Coin = 1000;
         Do("click LuckySpinUI.SpinWithCoin");
         Assert.Equal(1000 - spin.spinPrice, Data.Coin);
@@ -135,6 +141,14 @@ public class MenuTests : GameTest
         Assert.True(Prizes() > prizes);
         prizes = Prizes();
         Wait(12);
+        Assert.Equal(prizes, Prizes());
+        Do("click LuckySpinUI.ShowLuckySpin");
+        Assert.True(spin.backButton.activeSelf);
+        Do("click LuckySpinUI.SpinWithCoin");
+        prizes = Prizes();
+        for (int i = 0; i < 100 && Prizes() == prizes; i++) Wait(0.1f);
+        prizes = Prizes();
+        Do("click LuckySpinUI.HideLuckySpin"); // while the lights blink
         Assert.Equal(prizes, Prizes());
         Do("click LuckySpinUI.ShowLuckySpin");
         Do("click ButtonAD.OnClick 3");
@@ -163,7 +177,9 @@ public class MenuTests : GameTest
         Assert.Equal(0, menu.MenuLevel);
         Do("click ShopAllUI.DirectShowShopHero");
         Assert.Equal(-2560, shop.scrView.transform.localPosition.x, 3);
+        Do("click ShopAllUI.DirectShowShopHero");
         Do("click ShopAllUI.HideShopAll");
+        Assert.Equal(0, menu.MenuLevel);
         Do("click ShopAllUI.DirectShowShopCoin");
         Assert.True(shop.PanelAll.activeSelf);
         Assert.Equal(0, shop.scrView.transform.localPosition.x, 3);
@@ -237,6 +253,7 @@ public class MenuTests : GameTest
         Assert.Equal(GAME_MODE.TRYFREE, GameConfig.instance.SelectingMode);
         Assert.Equal(1, GameConfig.instance.TryFreeHero);
         Assert.Equal(1, GameplayController.instance.players[0].heroID);
+        Assert.Equal(80, GameplayController.instance.players[0].maxHealth); // the hero's own, not the level's 100
         Assert.False(Data.HasHero(1));
     }
 

@@ -211,6 +211,11 @@ public class RuleTests : GameTest
         Wait(2);
         Assert.Equal("Free spin ready", spin.lbTimeLeft.text);
         Assert.True(spin.groupFreeSpin.activeSelf && spin.tickicon.activeSelf);
+        Do("click LuckySpinUI.ShowLuckySpin");
+        Do("click LuckySpinUI.SpinWithFree");
+        Do("click LuckySpinUI.HideLuckySpin");
+        Wait(1);
+        Assert.Matches(@"^\[b\](20:00|19:59)$", spin.lbTimeLeft.text);
     }
 
     [Fact]

@@ -18,9 +18,13 @@ namespace AIThongMinhVaiCaLoz
 			}
 			set
 			{
+				// Each assignment moves the subscription from the old target's attacks to the new
+				// target's. OnDestroy unsubscribes from whichever target is current at that time.
+				if (_targetStickman != null)
+				{
+					_targetStickman.OnStickmaAttack -= this.OnTargetAttack;
+				}
 				_targetStickman = value;
-				// Each assignment subscribes to the new target's attacks. OnDestroy unsubscribes
-				// only from whichever target is current at that time.
 				value.OnStickmaAttack += this.OnTargetAttack;
 			}
 		}
@@ -168,7 +172,10 @@ namespace AIThongMinhVaiCaLoz
 			// An unprovoked AI starts idle or patrolling with equal chance.
 			if (!this.readyAttack)
 			{
-				this.targetMovement = this._targetStickman.torso;
+				if (this._targetStickman != null)
+				{
+					this.targetMovement = this._targetStickman.torso;
+				}
 				if (UnityEngine.Random.Range(0, 2) == 0)
 				{
                     this.moveState = AI_MOVEMENT_STATE.IDLE;
@@ -227,6 +234,7 @@ namespace AIThongMinhVaiCaLoz
 					this.stickman.SetChamThan();
 				    
 				}
+			    if (GameplayController.instance != null)
 			    foreach (Stickman s in GameplayController.instance.players)
 			    {
 			        if (Vector3.Distance(this.stickman.torso.position, s.torso.position) < 15f)
@@ -263,7 +271,7 @@ namespace AIThongMinhVaiCaLoz
 				this.moveState = AI_MOVEMENT_STATE.IDLE;
 				this.targetMovement = null;
 			}
-			else if (this._targetStickman.isAlive)
+			else if (this._targetStickman != null && this._targetStickman.isAlive)
 			{
 				this.ApplyMovement();
 			}
@@ -335,7 +343,7 @@ namespace AIThongMinhVaiCaLoz
 				if (this.stickman.CheckWallAhead(Mathf.Sign(num), 2.5f) || this.stickman.CheckHoleAll(Mathf.Sign(num), 10f, 2.5f))
 				{
 					this.unusualMove = 1f;
-					this.uMove = -num;
+					this.uMove = -Mathf.Sign(num);
 					return;
 				}
 				this.movement.Move(Mathf.Sign(num));
