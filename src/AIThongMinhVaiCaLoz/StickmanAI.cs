@@ -122,10 +122,10 @@ namespace AIThongMinhVaiCaLoz
 			this.weaponAttackRange = w.preferedRange;
 			if (w.type == WEAPON_TYPE.MELEE)
 			{
-				this.attackRate = (float)w.attackDelay;
+				this.attackRate = w.attackDelay;
 				return;
 			}
-			this.attackRate = (float)w.attackDelay;
+			this.attackRate = w.attackDelay;
 		}
 
 		/// <summary>
@@ -135,7 +135,7 @@ namespace AIThongMinhVaiCaLoz
 		private void OnDropWeapon()
 		{
 			this.weaponAttackRange = 4f;
-			this.attackRate = UnityEngine.Random.Range(0.1f, 0.2f) + 0.04f * (float)(3 - this.diffculty) + 0.3f * (float)(5 - this.diffculty);
+			this.attackRate = UnityEngine.Random.Range(0.1f, 0.2f) + 0.04f * (3 - this.diffculty) + 0.3f * (5 - this.diffculty);
 		}
 
 		private void OnDestroy()
@@ -161,11 +161,11 @@ namespace AIThongMinhVaiCaLoz
 			if (GameplayController.instance != null)
 			{
 				// Allies' colliders are ignored so teammates never push or block each other.
-				foreach (Stickman stickman in GameplayController.instance.players)
+				foreach (Stickman player in GameplayController.instance.players)
 				{
-					if (!(stickman == this.stickman) && stickman.allyFlag == this.stickman.allyFlag)
+					if (player != this.stickman && player.allyFlag == this.stickman.allyFlag)
 					{
-						this.IgnoreCollider(stickman);
+						this.IgnoreCollider(player);
 					}
 				}
 			}
@@ -192,13 +192,13 @@ namespace AIThongMinhVaiCaLoz
 
 		private void IgnoreCollider(Stickman s)
 		{
-			foreach (StickmanPart stickmanPart in this.stickman.listStickmanPart)
+			foreach (StickmanPart ownPart in this.stickman.listStickmanPart)
 			{
-				foreach (StickmanPart stickmanPart2 in s.listStickmanPart)
+				foreach (StickmanPart allyPart in s.listStickmanPart)
 				{
 					// This is called once per pair of parts, so a stickman with n parts makes n×n
 					// calls against each ally.
-					Physics.IgnoreCollision(stickmanPart.PartCollider, stickmanPart2.PartCollider, true);
+					Physics.IgnoreCollision(ownPart.PartCollider, allyPart.PartCollider, true);
 				}
 			}
 		}
@@ -307,10 +307,9 @@ namespace AIThongMinhVaiCaLoz
 				{
 					// Bursts are 2–4 shots, since the integer Range excludes 5. Only shots
 					// actually fired count down, and then burstDelay pauses firing.
-					this.burstCount = (float)UnityEngine.Random.Range(2, 5);
+					this.burstCount = UnityEngine.Random.Range(2, 5);
 				}
-				bool flag = this.CheckToAttack();
-				if (flag)
+				if (this.CheckToAttack())
 				{
 					this.burstCount -= 1f;
 				}
@@ -329,24 +328,24 @@ namespace AIThongMinhVaiCaLoz
 			}
 			// A non-negative product means the attack heads toward this side. Zero counts as
 			// toward.
-			float num = this.stickman.torso.position.x - target.torso.position.x;
-			if (num * attackVector.x >= 0f)
+			float offsetX = this.stickman.torso.position.x - target.torso.position.x;
+			if (offsetX * attackVector.x >= 0f)
 			{
-				float num2 = Vector3.Distance(this.stickman.torso.position, target.torso.position);
+				float distance = Vector3.Distance(this.stickman.torso.position, target.torso.position);
 				// Within 4 units the AI jumps over the attack; otherwise it backs away.
-				if (num2 < 4f)
+				if (distance < 4f)
 				{
 					this.movement.Jump();
 					return;
 				}
 				// When cornered by a wall or hole, the AI moves the other way for 1 s instead.
-				if (this.stickman.CheckWallAhead(Mathf.Sign(num), 2.5f) || this.stickman.CheckHoleAll(Mathf.Sign(num), 10f, 2.5f))
+				if (this.stickman.CheckWallAhead(Mathf.Sign(offsetX), 2.5f) || this.stickman.CheckHoleAll(Mathf.Sign(offsetX), 10f, 2.5f))
 				{
 					this.unusualMove = 1f;
-					this.uMove = -Mathf.Sign(num);
+					this.uMove = -Mathf.Sign(offsetX);
 					return;
 				}
-				this.movement.Move(Mathf.Sign(num));
+				this.movement.Move(Mathf.Sign(offsetX));
 				return;
 			}
 		}
@@ -372,22 +371,21 @@ namespace AIThongMinhVaiCaLoz
 
 		private Transform GetWeaponTarget()
 		{
-			Weapon[] array = UnityEngine.Object.FindObjectsOfType<Weapon>();
+			Weapon[] weapons = UnityEngine.Object.FindObjectsOfType<Weapon>();
 			// Only weapons closer than about 50.18 units to the head qualify. The method returns
 			// null when none qualify.
-			float num = 50.18122f;
+			float nearestDistance = 50.18122f;
 			Transform result = null;
-			Weapon[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			for (int i = 0; i < weapons.Length; i++)
 			{
-				Weapon weapon = array2[i];
+				Weapon weapon = weapons[i];
 				// Skips unowned weapons whose delayedPickStick is this stickman.
-				if (!weapon.HasOwner && !(weapon.delayedPickStick == this.stickman))
+				if (!weapon.HasOwner && weapon.delayedPickStick != this.stickman)
 				{
-					float num2 = Vector3.Distance(this.head.position, weapon.transform.position);
-					if (num2 < num)
+					float distance = Vector3.Distance(this.head.position, weapon.transform.position);
+					if (distance < nearestDistance)
 					{
-						num = num2;
+						nearestDistance = distance;
 						result = weapon.transform;
 					}
 				}
@@ -398,11 +396,10 @@ namespace AIThongMinhVaiCaLoz
 		private Transform GetDangerNearBy(float range)
 		{
 			Transform result = null;
-			Collider[] array = Physics.OverlapSphere(this.stickman.torso.position, this.checkDangerRange);
-			Collider[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			Collider[] colliders = Physics.OverlapSphere(this.stickman.torso.position, this.checkDangerRange);
+			for (int i = 0; i < colliders.Length; i++)
 			{
-				Collider collider = array2[i];
+				Collider collider = colliders[i];
 				// Takes the first "Damage" collider in OverlapSphere's order, not the nearest.
 				if (collider.gameObject.CompareTag("Damage"))
 				{
@@ -419,22 +416,22 @@ namespace AIThongMinhVaiCaLoz
 			{
 				return false;
 			}
-			float num = 1f;
+			float rangeFactor = 1f;
 			if (this.stickman.HasWeapon && this.stickman.Holder.CurrentWeapon.type == WEAPON_TYPE.RANGED)
 			{
-				num *= 2f;
+				rangeFactor *= 2f;
 			}
-			float num2 = Vector3.Distance(this.stickman.torso.position, this.targetMovement.position);
-			return num2 < range * 1.2f * num;
+			float distance = Vector3.Distance(this.stickman.torso.position, this.targetMovement.position);
+			return distance < range * 1.2f * rangeFactor;
 		}
 
 		private bool checkWallBetween()
 		{
 			// Casts horizontally at the lower of the two heights, with z flattened to 0.
-			float num = (this.stickman.torso.position.y >= this.targetMovement.position.y) ? this.targetMovement.position.y : this.stickman.torso.position.y;
-			Vector3 vector = new Vector3(this.stickman.torso.position.x, num, 0f);
-			Vector3 vector2 = new Vector3(this.targetMovement.position.x, num, 0f);
-			return Physics.Linecast(vector, vector2, this.stickman.groundLayerMask.value);
+			float y = (this.stickman.torso.position.y >= this.targetMovement.position.y) ? this.targetMovement.position.y : this.stickman.torso.position.y;
+			Vector3 from = new Vector3(this.stickman.torso.position.x, y, 0f);
+			Vector3 to = new Vector3(this.targetMovement.position.x, y, 0f);
+			return Physics.Linecast(from, to, this.stickman.groundLayerMask.value);
 		}
 
 		/// <summary>
@@ -443,40 +440,38 @@ namespace AIThongMinhVaiCaLoz
 		/// </summary>
 		private bool HoleJumpOrNot(float side)
 		{
-			float distance = 6f;
-			float distance2 = 20f;
-			int num;
+			int heightSide;
 			if (this.targetMovement.position.y > this.stickman.torso.position.y + this.jumpOffset)
 			{
-				num = -1;
+				heightSide = -1;
 			}
 			else if (this.stickman.torso.position.y > this.targetMovement.position.y + this.jumpOffset)
 			{
-				num = 1;
+				heightSide = 1;
 			}
 			else
 			{
-				num = 0;
+				heightSide = 0;
 			}
-			if (num == 1)
+			if (heightSide == 1)
 			{
 				return false;
 			}
-			if (num == -1)
+			if (heightSide == -1)
 			{
 				return true;
 			}
-			bool flag = this.stickman.CheckHoleAll(side, distance, 1f);
-			bool flag2 = this.stickman.CheckHoleAll(side, distance2, 1f);
-			return flag && flag2;
+			bool holeNear = this.stickman.CheckHoleAll(side, 6f, 1f);
+			bool holeFar = this.stickman.CheckHoleAll(side, 20f, 1f);
+			return holeNear && holeFar;
 		}
 
 		private Collider CheckCollider(Vector3 position, float dir, float distance)
 		{
-			RaycastHit[] array = Physics.RaycastAll(new Ray(position, Vector3.up * dir), distance, this.stickman.groundLayerMask);
-			if (array.Length != 0)
+			RaycastHit[] hits = Physics.RaycastAll(new Ray(position, Vector3.up * dir), distance, this.stickman.groundLayerMask);
+			if (hits.Length != 0)
 			{
-				return array[0].collider;
+				return hits[0].collider;
 			}
 			return null;
 		}
@@ -488,15 +483,15 @@ namespace AIThongMinhVaiCaLoz
 			{
 				return;
 			}
-			float num = 0f;
+			float dirToTarget = 0f;
 			if (this.targetMovement == null)
 			{
 				this.movement.Standing();
 				return;
 			}
-			float num2 = 2f;
+			float probeDistance = 2f;
 			// The jump at the end of TO_TARGET requires this check.
-			bool flag = this.stickman.CheckHoleAll(0f, -1f, 6f);
+			bool clearAbove = this.stickman.CheckHoleAll(0f, -1f, 6f);
 			// Recomputed every frame. A negative score makes the AI hold keepRange instead of
 			// weapon range.
 			this.stickScore = this.CalculateScore(this._targetStickman);
@@ -513,48 +508,48 @@ namespace AIThongMinhVaiCaLoz
 				{
 					this.unusualMove -= Time.deltaTime;
 					this.movement.Move(this.uMove);
-					if (Mathf.Abs(this.targetMovement.position.x - this.stickman.torso.position.x) < 2f && Mathf.Abs(this.targetMovement.position.y - this.stickman.torso.position.y) < this.jumpOffset && flag)
+					if (Mathf.Abs(this.targetMovement.position.x - this.stickman.torso.position.x) < 2f && Mathf.Abs(this.targetMovement.position.y - this.stickman.torso.position.y) < this.jumpOffset && clearAbove)
 					{
 						this.movement.Jump();
 					}
-					if (this.stickman.CheckWallAhead(this.uMove, num2) || this.stickman.CheckHoleAll(this.uMove, 6f, num2))
+					if (this.stickman.CheckWallAhead(this.uMove, probeDistance) || this.stickman.CheckHoleAll(this.uMove, 6f, probeDistance))
 					{
 						this.movement.Standing();
 					}
 				}
 				else
 				{
-					int num3;
+					int verticalSide;
 					if (this.targetMovement.position.y > this.stickman.torso.position.y)
 					{
-						num3 = -1;
+						verticalSide = -1;
 					}
 					else if (this.stickman.torso.position.y > this.targetMovement.position.y)
 					{
-						num3 = 1;
+						verticalSide = 1;
 					}
 					else
 					{
-						num3 = 0;
+						verticalSide = 0;
 					}
-					Collider collider = null;
-					Collider collider2 = null;
-					if (num3 == -1)
+					Collider targetPlatform = null;
+					Collider ownPlatform = null;
+					if (verticalSide == -1)
 					{
-						collider = this.CheckCollider(this.targetMovement.position, -1f, 15f);
-						collider2 = this.CheckCollider(this.stickman.torso.position, 1f, 15f);
+						targetPlatform = this.CheckCollider(this.targetMovement.position, -1f, 15f);
+						ownPlatform = this.CheckCollider(this.stickman.torso.position, 1f, 15f);
 					}
-					else if (num3 == 1)
+					else if (verticalSide == 1)
 					{
-						collider = this.CheckCollider(this.targetMovement.position, 1f, 15f);
-						collider2 = this.CheckCollider(this.stickman.torso.position, -1f, 15f);
+						targetPlatform = this.CheckCollider(this.targetMovement.position, 1f, 15f);
+						ownPlatform = this.CheckCollider(this.stickman.torso.position, -1f, 15f);
 					}
 					// Vertical rays from both ends hitting the same collider mean one platform
 					// separates them. The AI then walks sideways for 1.2 s, preferring the side
 					// with a hole.
-					if (collider != null && collider2 != null)
+					if (targetPlatform != null && ownPlatform != null)
 					{
-						this.pathFinding = (collider == collider2);
+						this.pathFinding = (targetPlatform == ownPlatform);
 					}
 					else
 					{
@@ -562,14 +557,14 @@ namespace AIThongMinhVaiCaLoz
 					}
 					if (this.pathFinding)
 					{
-						bool flag2 = this.stickman.CheckHoleAll(1f, 6f * -(float)num3, 2.5f);
-						bool flag3 = this.stickman.CheckHoleAll(-1f, 6f * -(float)num3, 2.5f);
+						bool holeRight = this.stickman.CheckHoleAll(1f, 6f * -verticalSide, 2.5f);
+						bool holeLeft = this.stickman.CheckHoleAll(-1f, 6f * -verticalSide, 2.5f);
 						this.unusualMove = 1.2f;
-						if (flag3)
+						if (holeLeft)
 						{
 							this.uMove = -1f;
 						}
-						else if (flag2)
+						else if (holeRight)
 						{
 							this.uMove = 1f;
 						}
@@ -587,19 +582,19 @@ namespace AIThongMinhVaiCaLoz
 						float range = (this.stickScore < 0f) ? this.keepRange : this.weaponAttackRange;
 						// The band is ±10%. With range 12 the AI retreats under 10.8, approaches
 						// above 13.2, and holds between.
-						float num4 = this.keepDistanceCheck(range);
-						num = Mathf.Sign(this.targetMovement.position.x - this.stickman.torso.position.x);
-						if (num4 == 1f)
+						float keepDistance = this.keepDistanceCheck(range);
+						dirToTarget = Mathf.Sign(this.targetMovement.position.x - this.stickman.torso.position.x);
+						if (keepDistance == 1f)
 						{
-							this.movement.Move(num);
+							this.movement.Move(dirToTarget);
 						}
-						else if (num4 == -1f)
+						else if (keepDistance == -1f)
 						{
 							// Retreats only with no hole within 20 and no wall behind. When
 							// cornered within 7.5, it jumps toward and past the target for 1.5 s.
-							if (!this.stickman.CheckHoleAll(-num, 20f, num2) && !this.stickman.CheckWallAhead(-num, num2))
+							if (!this.stickman.CheckHoleAll(-dirToTarget, 20f, probeDistance) && !this.stickman.CheckWallAhead(-dirToTarget, probeDistance))
 							{
-								this.movement.Move(-num);
+								this.movement.Move(-dirToTarget);
 								if (this._targetStickman.movement.nonWeaponAttack)
 								{
 									this.movement.Jump();
@@ -613,7 +608,7 @@ namespace AIThongMinhVaiCaLoz
 							{
 								this.movement.Jump();
 								this.unusualMove = 1.5f;
-								this.uMove = num;
+								this.uMove = dirToTarget;
 							}
 						}
 						else
@@ -623,13 +618,13 @@ namespace AIThongMinhVaiCaLoz
 					}
 					else
 					{
-						num = Mathf.Sign(this.targetMovement.position.x - this.stickman.torso.position.x);
-						this.movement.Move(num);
+						dirToTarget = Mathf.Sign(this.targetMovement.position.x - this.stickman.torso.position.x);
+						this.movement.Move(dirToTarget);
 					}
 				}
-				// num is still 0 after the override and pathFinding branches, so holes are probed
-				// with side 0 there.
-				if (flag && (this.HoleJumpOrNot(num) || this.checkWallBetween()))
+				// dirToTarget is still 0 after the override and pathFinding branches, so holes are
+				// probed with side 0 there.
+				if (clearAbove && (this.HoleJumpOrNot(dirToTarget) || this.checkWallBetween()))
 				{
 					this.movement.Jump();
 				}
@@ -651,7 +646,7 @@ namespace AIThongMinhVaiCaLoz
 				break;
 			case AI_MOVEMENT_STATE.PATROL:
 				this.stickman.stickngu.SetActive(false);
-				if (this.stickman.CheckWallAhead(this.patrolMove, num2) || this.stickman.CheckHoleAll(this.patrolMove, 6f, num2))
+				if (this.stickman.CheckWallAhead(this.patrolMove, probeDistance) || this.stickman.CheckHoleAll(this.patrolMove, 6f, probeDistance))
 				{
 					// Blocked patrols stand with stickthuoc shown 997 times in 1000 per frame.
 					// Otherwise they turn around; the break skips Move.
@@ -687,12 +682,12 @@ namespace AIThongMinhVaiCaLoz
 		/// </summary>
 		private float keepDistanceCheck(float range)
 		{
-			float num = Vector3.Distance(this.targetMovement.position, this.stickman.torso.position);
-			if (num < range * 0.9f)
+			float distance = Vector3.Distance(this.targetMovement.position, this.stickman.torso.position);
+			if (distance < range * 0.9f)
 			{
 				return -1f;
 			}
-			if (num > 1.1f * range)
+			if (distance > 1.1f * range)
 			{
 				return 1f;
 			}
@@ -705,20 +700,20 @@ namespace AIThongMinhVaiCaLoz
 			{
 				return 0;
 			}
-			List<float> list = new List<float>();
-			foreach (Stickman stickman in GameplayController.instance.players)
+			List<float> allyOffsets = new List<float>();
+			foreach (Stickman player in GameplayController.instance.players)
 			{
-				if (stickman.allyFlag == this.stickman.allyFlag)
+				if (player.allyFlag == this.stickman.allyFlag)
 				{
-					list.Add(stickman.hip.position.x - this.targetMovement.position.x);
+					allyOffsets.Add(player.hip.position.x - this.targetMovement.position.x);
 				}
 			}
-			float num = this.stickman.hip.position.x - this.targetMovement.position.x;
-			foreach (float num2 in list)
+			float offset = this.stickman.hip.position.x - this.targetMovement.position.x;
+			foreach (float allyOffset in allyOffsets)
 			{
-				if (num * num2 > 0f && Mathf.Abs(num) > Mathf.Abs(num2))
+				if (offset * allyOffset > 0f && Mathf.Abs(offset) > Mathf.Abs(allyOffset))
 				{
-					return (int)Mathf.Sign(num);
+					return (int)Mathf.Sign(offset);
 				}
 			}
 			return 0;
@@ -768,11 +763,11 @@ namespace AIThongMinhVaiCaLoz
 		{
 			// With diffculty 3: moveForce ×1.0, jumpForce ×0.95, keepRange 15, burstDelay 0.8, and
 			// checkDangerRange 23.
-			this.movement.moveForce *= 0.7f + (float)this.diffculty * 0.1f;
-			this.movement.jumpForce *= 0.8f + (float)this.diffculty * 0.05f;
-			this.keepRange += (float)this.diffculty;
-			this.burstDelay += (float)this.diffculty * 0.1f;
-			this.checkDangerRange += (float)this.diffculty;
+			this.movement.moveForce *= 0.7f + this.diffculty * 0.1f;
+			this.movement.jumpForce *= 0.8f + this.diffculty * 0.05f;
+			this.keepRange += this.diffculty;
+			this.burstDelay += this.diffculty * 0.1f;
+			this.checkDangerRange += this.diffculty;
 		}
 
 		/// <summary>
@@ -782,9 +777,9 @@ namespace AIThongMinhVaiCaLoz
 		private float CalculateScore(Stickman s)
 		{
 			this.stickScore = 0f;
-			float num = Vector3.Angle(-s.Holder.transform.up, this.stickman.torso.position - s.Holder.holdTransform.position);
+			float pointAngle = Vector3.Angle(-s.Holder.transform.up, this.stickman.torso.position - s.Holder.holdTransform.position);
 			// Under 60° from the holder's down axis means the enemy weapon points at this AI.
-			if (num < 60f)
+			if (pointAngle < 60f)
 			{
 				this.stickScore -= this.pointAtScore;
 			}
@@ -800,13 +795,13 @@ namespace AIThongMinhVaiCaLoz
 			{
 				this.stickScore += this.yCordinateScore;
 			}
-			int num2 = this.stickman.HasWeapon ? this.stickman.Holder.CurrentWeapon.damage : this.stickman.unarmedAttackDamage;
-			int num3 = s.HasWeapon ? s.Holder.CurrentWeapon.damage : s.unarmedAttackDamage;
-			if (num2 > num3)
+			int ownDamage = this.stickman.HasWeapon ? this.stickman.Holder.CurrentWeapon.damage : this.stickman.unarmedAttackDamage;
+			int enemyDamage = s.HasWeapon ? s.Holder.CurrentWeapon.damage : s.unarmedAttackDamage;
+			if (ownDamage > enemyDamage)
 			{
 				this.stickScore += this.weaponScore;
 			}
-			else if (num2 < num3)
+			else if (ownDamage < enemyDamage)
 			{
 				this.stickScore -= this.weaponScore;
 			}
