@@ -90,7 +90,7 @@ public class GameplayController : MonoBehaviour
             // This is the fraction of the enemy health recorded by the last
             // ReCalculateTotalHealth. Killed bots are removed from players, so their health drops
             // out of the numerator.
-            return (float)currentTotalEnemyHealth / (float)saveMaxTotalHealthEnemy;
+            return (float)currentTotalEnemyHealth / saveMaxTotalHealthEnemy;
         }
     }
 
@@ -870,7 +870,7 @@ public class GameplayController : MonoBehaviour
                 Transform spawnTransform = GetSpawnPosition(tmpSpawnPosition, true);
                 tmpSpawnPosition.Remove(spawnTransform);
 
-                Weapon spawned = SpawnSingleWeapon(rndWeapon, spawnTransform.position);
+                SpawnSingleWeapon(rndWeapon, spawnTransform.position);
             }
         }
     }
@@ -929,7 +929,7 @@ public class GameplayController : MonoBehaviour
             {
                 if (mapPoolPrefab[i].prefabID == id)
                 {
-                    mapController.usingPrefab = Instantiate(mapPoolPrefab[i], Vector3.zero, Quaternion.identity) as MapPrefab;
+                    mapController.usingPrefab = Instantiate(mapPoolPrefab[i], Vector3.zero, Quaternion.identity);
 
                     ChangeBG();
 
@@ -950,7 +950,7 @@ public class GameplayController : MonoBehaviour
             {
                 if (mapPoolPrefab[i].prefabID == id)
                 {
-                    endlessModeData.usingPrefab = Instantiate(mapPoolPrefab[i], Vector3.zero, Quaternion.identity) as MapPrefab;
+                    endlessModeData.usingPrefab = Instantiate(mapPoolPrefab[i], Vector3.zero, Quaternion.identity);
                     ChangeBG();
                     break;
                 }
@@ -967,7 +967,7 @@ public class GameplayController : MonoBehaviour
             {
                 if (mapPoolPrefab[i].prefabID == id)
                 {
-                    mapController.usingPrefab = Instantiate(mapPoolPrefab[i], Vector3.zero, Quaternion.identity) as MapPrefab;
+                    mapController.usingPrefab = Instantiate(mapPoolPrefab[i], Vector3.zero, Quaternion.identity);
 
                     ChangeBG();
                     break;
@@ -982,7 +982,7 @@ public class GameplayController : MonoBehaviour
         // so a hero at 1.5 does not leak into the next bot.
         stickmanPrefab.transform.localScale = Vector3.one * scale;
 
-        Stickman stickman = Instantiate(stickmanPrefab, position, Quaternion.identity) as Stickman;
+        Stickman stickman = Instantiate(stickmanPrefab, position, Quaternion.identity);
 
         #region Movement Convert
         // Movement values are scaled with body size. At scale 1.5, jump force becomes 1.35 times
@@ -1196,13 +1196,13 @@ public class GameplayController : MonoBehaviour
                     stickman.maxHealth = 80 + GameData.instance.GetHeroLevel(1, true) * 10;
                     stickman.currentHealth = stickman.maxHealth;
 
-                    Color pants = new Color32(214, 50, 9, 255);
-                    Color torso = new Color32(214, 50, 9, 255);
-                    Color head = new Color32(214, 50, 9, 255);
-                    Color mask = new Color32(15, 41, 74, 255);
-                    Color zone = new Color32(214, 50, 9, 255);
-                    Color armPart = new Color32(214, 50, 9, 255);
-                    stickman.SetColorSpecial(pants, torso, head, mask, zone, armPart, Color.white);
+                    Color spidermanPants = new Color32(214, 50, 9, 255);
+                    Color spidermanTorso = new Color32(214, 50, 9, 255);
+                    Color spidermanHead = new Color32(214, 50, 9, 255);
+                    Color spidermanMask = new Color32(15, 41, 74, 255);
+                    Color spidermanZone = new Color32(214, 50, 9, 255);
+                    Color spidermanArmPart = new Color32(214, 50, 9, 255);
+                    stickman.SetColorSpecial(spidermanPants, spidermanTorso, spidermanHead, spidermanMask, spidermanZone, spidermanArmPart, Color.white);
 
                     stickman.specialAttackTime = 3f;
                     stickman.DelayShoot = stickman.specialAttackTime;
@@ -1214,13 +1214,13 @@ public class GameplayController : MonoBehaviour
                     stickman.maxHealth = 120 + GameData.instance.GetHeroLevel(2, true) * 10;
                     stickman.currentHealth = stickman.maxHealth;
 
-                    Color pantss = new Color32(119, 203, 29, 255);
-                    Color torsoo = new Color32(119, 203, 29, 255);
-                    Color heads = new Color32(119, 203, 29, 255); ;
-                    Color masks = new Color32(119, 203, 29, 255);
-                    Color zones = new Color32(119, 203, 29, 255);
-                    Color armParts = new Color32(119, 203, 29, 255);
-                    stickman.SetColorSpecial(pantss, torsoo, heads, masks, zones, armParts, Color.red);
+                    Color hulkPants = new Color32(119, 203, 29, 255);
+                    Color hulkTorso = new Color32(119, 203, 29, 255);
+                    Color hulkHead = new Color32(119, 203, 29, 255);
+                    Color hulkMask = new Color32(119, 203, 29, 255);
+                    Color hulkZone = new Color32(119, 203, 29, 255);
+                    Color hulkArmPart = new Color32(119, 203, 29, 255);
+                    stickman.SetColorSpecial(hulkPants, hulkTorso, hulkHead, hulkMask, hulkZone, hulkArmPart, Color.red);
                     heroWeapon = Instantiate(cotdien);
                     ingameUI.ShowSkillOrNot(false);
 
@@ -1230,13 +1230,13 @@ public class GameplayController : MonoBehaviour
                     stickman.maxHealth = 110 + GameData.instance.GetHeroLevel(3, true) * 10;
                     stickman.currentHealth = stickman.maxHealth;
 
-                    Color pantsss = new Color32(165, 36, 36, 255);
-                    Color torsooo = new Color32(230, 182, 15, 255); ;
-                    Color headss = new Color32(230, 182, 15, 255);
-                    Color mask1 = new Color32(230, 182, 15, 255);
-                    Color zonez = new Color32(230, 182, 15, 255);
-                    Color armPartss = new Color32(165, 36, 36, 255);
-                    stickman.SetColorSpecial(pantsss, torsooo, headss, mask1, zonez, armPartss, Color.red);
+                    Color ironmanPants = new Color32(165, 36, 36, 255);
+                    Color ironmanTorso = new Color32(230, 182, 15, 255);
+                    Color ironmanHead = new Color32(230, 182, 15, 255);
+                    Color ironmanMask = new Color32(230, 182, 15, 255);
+                    Color ironmanZone = new Color32(230, 182, 15, 255);
+                    Color ironmanArmPart = new Color32(165, 36, 36, 255);
+                    stickman.SetColorSpecial(ironmanPants, ironmanTorso, ironmanHead, ironmanMask, ironmanZone, ironmanArmPart, Color.red);
 
                     stickman.specialAttackTime = 2f;
                     stickman.DelayShoot = stickman.specialAttackTime;
@@ -1248,13 +1248,13 @@ public class GameplayController : MonoBehaviour
                     stickman.maxHealth = 100 + GameData.instance.GetHeroLevel(4, true) * 10;
                     stickman.currentHealth = stickman.maxHealth;
 
-                    Color pantsss1 = new Color32(12, 113, 89, 255);
-                    Color torsooo1 = new Color32(12, 113, 89, 255);
-                    Color headss1 = new Color32(2, 142, 109, 255);
-                    Color maski = new Color32(12, 113, 89, 255);
-                    Color zonezz = new Color32(2, 142, 109, 255);
-                    Color armPartsss = new Color32(2, 142, 109, 255);
-                    stickman.SetColorSpecial(pantsss1, torsooo1, headss1, maski, zonezz, armPartsss, Color.red);
+                    Color zombiePants = new Color32(12, 113, 89, 255);
+                    Color zombieTorso = new Color32(12, 113, 89, 255);
+                    Color zombieHead = new Color32(2, 142, 109, 255);
+                    Color zombieMask = new Color32(12, 113, 89, 255);
+                    Color zombieZone = new Color32(2, 142, 109, 255);
+                    Color zombieArmPart = new Color32(2, 142, 109, 255);
+                    stickman.SetColorSpecial(zombiePants, zombieTorso, zombieHead, zombieMask, zombieZone, zombieArmPart, Color.red);
 
                     heroWeapon = Instantiate(thanhgo);
                     ingameUI.ShowSkillOrNot(false);
@@ -1266,13 +1266,13 @@ public class GameplayController : MonoBehaviour
                     stickman.maxHealth = 70 + GameData.instance.GetHeroLevel(5, true) * 10;
                     stickman.currentHealth = stickman.maxHealth;
 
-                    Color pantsss2 = new Color32(19, 103, 157, 255);
-                    Color torsooo2 = new Color32(111, 163, 155, 255);
-                    Color headss2 = new Color32(19, 103, 157, 255);
-                    Color maskk = new Color32(111, 163, 155, 255);
-                    Color zonezzz = new Color32(19, 103, 157, 255);
-                    Color armPartssss = new Color32(111, 163, 155, 255);
-                    stickman.SetColorSpecial(pantsss2, torsooo2, headss2, maskk, zonezzz, armPartssss, Color.red);
+                    Color captainAmericaPants = new Color32(19, 103, 157, 255);
+                    Color captainAmericaTorso = new Color32(111, 163, 155, 255);
+                    Color captainAmericaHead = new Color32(19, 103, 157, 255);
+                    Color captainAmericaMask = new Color32(111, 163, 155, 255);
+                    Color captainAmericaZone = new Color32(19, 103, 157, 255);
+                    Color captainAmericaArmPart = new Color32(111, 163, 155, 255);
+                    stickman.SetColorSpecial(captainAmericaPants, captainAmericaTorso, captainAmericaHead, captainAmericaMask, captainAmericaZone, captainAmericaArmPart, Color.red);
 
                     heroWeapon = Instantiate(khien);
                     ingameUI.ShowSkillOrNot(false);
@@ -1280,16 +1280,16 @@ public class GameplayController : MonoBehaviour
                     stickman.unarmedAttackDamage = 4 + GameData.instance.GetHeroLevel(5, true);
                     break;
                 case 6:
-                    stickman.maxHealth = 80 + GameData.instance.GetHeroLevel(6, true) * 10; ;
+                    stickman.maxHealth = 80 + GameData.instance.GetHeroLevel(6, true) * 10;
                     stickman.currentHealth = stickman.maxHealth;
 
-                    Color pantsss3 = new Color32(79, 7, 86, 255);
-                    Color torsooo3 = new Color32(150, 70, 147, 255);
-                    Color headss3 = new Color32(150, 70, 147, 255);
-                    Color maskkk = new Color32(32, 0, 37, 255);
-                    Color zonezzzz = new Color32(32, 0, 37, 255);
-                    Color armPartssss1 = new Color32(150, 70, 147, 255);
-                    stickman.SetColorSpecial(pantsss3, torsooo3, headss3, maskkk, zonezzzz, armPartssss1, Color.red);
+                    Color wolverinePants = new Color32(79, 7, 86, 255);
+                    Color wolverineTorso = new Color32(150, 70, 147, 255);
+                    Color wolverineHead = new Color32(150, 70, 147, 255);
+                    Color wolverineMask = new Color32(32, 0, 37, 255);
+                    Color wolverineZone = new Color32(32, 0, 37, 255);
+                    Color wolverineArmPart = new Color32(150, 70, 147, 255);
+                    stickman.SetColorSpecial(wolverinePants, wolverineTorso, wolverineHead, wolverineMask, wolverineZone, wolverineArmPart, Color.red);
                     stickman.head.GetComponent<StickmanPart>().canGetHit = false;
 
                     stickman.claw1.SetActive(true);
@@ -1304,13 +1304,13 @@ public class GameplayController : MonoBehaviour
                     stickman.maxHealth = 80 + GameData.instance.GetHeroLevel(7, true) * 10;
                     stickman.currentHealth = stickman.maxHealth;
 
-                    Color pantsss4 = new Color32(79, 7, 86, 255);
-                    Color torsooo4 = new Color32(150, 70, 147, 255);
-                    Color headss4 = new Color32(150, 70, 147, 255);
-                    Color maskkkk = new Color32(32, 0, 37, 255);
-                    Color zonezzzzz = new Color32(32, 0, 37, 255);
-                    Color armPartssss2 = new Color32(150, 70, 147, 255);
-                    stickman.SetColorSpecial(pantsss4, torsooo4, headss4, maskkkk, zonezzzzz, armPartssss2, Color.red);
+                    Color hawkeyePants = new Color32(79, 7, 86, 255);
+                    Color hawkeyeTorso = new Color32(150, 70, 147, 255);
+                    Color hawkeyeHead = new Color32(150, 70, 147, 255);
+                    Color hawkeyeMask = new Color32(32, 0, 37, 255);
+                    Color hawkeyeZone = new Color32(32, 0, 37, 255);
+                    Color hawkeyeArmPart = new Color32(150, 70, 147, 255);
+                    stickman.SetColorSpecial(hawkeyePants, hawkeyeTorso, hawkeyeHead, hawkeyeMask, hawkeyeZone, hawkeyeArmPart, Color.red);
 
                     heroWeapon = Instantiate(cung);
                     ingameUI.ShowSkillOrNot(false);
@@ -1356,7 +1356,7 @@ public class GameplayController : MonoBehaviour
         {
             stickman.name = "Bot";
             stickman.allyFlag = aiFlag;
-            StickmanAI sAI = stickman.gameObject.AddComponent<AIThongMinhVaiCaLoz.StickmanAI>();
+            StickmanAI sAI = stickman.gameObject.AddComponent<StickmanAI>();
             stickman.sAI = sAI;
             sAI.head = stickman.head;
             // Bots target controlStickman, so the player must be spawned before any bot.
@@ -1389,7 +1389,7 @@ public class GameplayController : MonoBehaviour
         {
             if (id == weaponPoolPrefab[i].id)
             {
-                Weapon weapon = Instantiate(weaponPoolPrefab[i], pos, Quaternion.identity) as Weapon;
+                Weapon weapon = Instantiate(weaponPoolPrefab[i], pos, Quaternion.identity);
                 weapons.Add(weapon);
                 return weapon;
             }
@@ -1571,7 +1571,7 @@ public class GameplayController : MonoBehaviour
                 {
                     if (mapPoolPrefab[i].prefabID == mapController.data.prefabs[mapController.usingprefabindex])
                     {
-                        newPrefab = Instantiate(mapPoolPrefab[i], Vector3.zero, Quaternion.identity) as MapPrefab;
+                        newPrefab = Instantiate(mapPoolPrefab[i], Vector3.zero, Quaternion.identity);
                         GameData.instance.AddPrefabUnlock(mapPoolPrefab[i].prefabID);
                         break;
                     }
@@ -1585,10 +1585,10 @@ public class GameplayController : MonoBehaviour
 
                 mapController.usingPrefab = newPrefab;
 
-                int rndz = Random.Range(0, mapController.usingPrefab.playerSpawnPosition.Count);
+                int rnd = Random.Range(0, mapController.usingPrefab.playerSpawnPosition.Count);
 
                 controlStickman.rootTween.SetStartToCurrentValue();
-                controlStickman.rootTween.to = mapController.usingPrefab.playerSpawnPosition[rndz].position;
+                controlStickman.rootTween.to = mapController.usingPrefab.playerSpawnPosition[rnd].position;
                 controlStickman.spineTween.SetStartToCurrentValue();
                 controlStickman.spineTween.to = new Vector3(0, 4.25f, 0);
 
@@ -1625,7 +1625,7 @@ public class GameplayController : MonoBehaviour
                 {
                     if (mapPoolPrefab[i].prefabID == endlessModeData.PrefabsIDs[endlessModeData.currentID])
                     {
-                        newPrefab = Instantiate(mapPoolPrefab[i], Vector3.zero, Quaternion.identity) as MapPrefab;
+                        newPrefab = Instantiate(mapPoolPrefab[i], Vector3.zero, Quaternion.identity);
                         break;
                     }
                 }
@@ -1636,10 +1636,10 @@ public class GameplayController : MonoBehaviour
 
                 endlessModeData.usingPrefab = newPrefab;
 
-                int rndz = Random.Range(0, endlessModeData.usingPrefab.playerSpawnPosition.Count);
+                int rnd = Random.Range(0, endlessModeData.usingPrefab.playerSpawnPosition.Count);
 
                 controlStickman.rootTween.SetStartToCurrentValue();
-                controlStickman.rootTween.to = endlessModeData.usingPrefab.playerSpawnPosition[rndz].position;
+                controlStickman.rootTween.to = endlessModeData.usingPrefab.playerSpawnPosition[rnd].position;
                 controlStickman.spineTween.SetStartToCurrentValue();
                 controlStickman.spineTween.to = new Vector3(0, 4.25f, 0);
 
