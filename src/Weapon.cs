@@ -67,8 +67,8 @@ public class Weapon : MonoBehaviour
 	/// <summary>
 	/// Dead zone in degrees around horizontal where CheckScaleSide keeps the current flip.
 	/// </summary>
-	private float zScale = 20f;
-	Transform scler;
+	private float flipDeadZone = 20f;
+	Transform scaler;
 
 	public float preferedRange;
 
@@ -97,7 +97,7 @@ public class Weapon : MonoBehaviour
 		rigidBody = GetComponent<Rigidbody> ();
 		cols = GetComponentsInChildren<Collider> ();
 		AttackSource = GetComponent<AudioSource> ();
-		scler = transform.GetChild (0);
+		scaler = transform.GetChild (0);
 		rigidBody.maxAngularVelocity = 40;
 		currentNumRounds = maxRounds;
 		if (laser != null) {
@@ -321,7 +321,7 @@ public class Weapon : MonoBehaviour
 	#region laser
 
 	bool laserAttacking = false;
-	float timeDelayZ = 0;
+	float roundTimeLeft = 0;
 
 	// Update is called once per frame
 	void Update ()
@@ -329,10 +329,10 @@ public class Weapon : MonoBehaviour
 		// While the laser fires, it uses one round per attackDelay. For example, 0.1 s with 15
 		// rounds lasts about 1.5 s.
 		if (laserAttacking) {
-			timeDelayZ -= Time.deltaTime;
-			if (timeDelayZ <= 0) {
+			roundTimeLeft -= Time.deltaTime;
+			if (roundTimeLeft <= 0) {
 				currentNumRounds--;
-				timeDelayZ = attackDelay;
+				roundTimeLeft = attackDelay;
 				if (currentNumRounds <= 0) {
 					StopAttack ();
 				}
@@ -350,7 +350,7 @@ public class Weapon : MonoBehaviour
 	{
 		switch (gType) {
 		case GUN_TYPE.NORMAL:
-			Bullet b = (Bullet)Instantiate (bulletPrefab, muzzleTransform.position, Quaternion.Euler (transform.eulerAngles));
+			Bullet b = Instantiate (bulletPrefab, muzzleTransform.position, Quaternion.Euler (transform.eulerAngles));
 			if (particle != null) {
 				particle.Play (true);
 			}
@@ -368,7 +368,7 @@ public class Weapon : MonoBehaviour
 			for (int i = 0; i < 4; i++) {
 				// i - 2 runs from -2 to 1: offsets of -1, -0.5, 0 and 0.5 and angles of -20°,
 				// -10°, 0° and 10°.
-				Bullet bullet = (Bullet)Instantiate (bulletPrefab, muzzleTransform.position + transform.right * (i - 2) * 0.5f, Quaternion.Euler (transform.eulerAngles + new Vector3 (0, 0, (i - 2) * 10)));
+				Bullet bullet = Instantiate (bulletPrefab, muzzleTransform.position + transform.right * (i - 2) * 0.5f, Quaternion.Euler (transform.eulerAngles + new Vector3 (0, 0, (i - 2) * 10)));
 				bullet.shooter = holder.part.stickman;
 				bullet.SetVelocity ();
 				bullet.damage = damage;
@@ -377,13 +377,13 @@ public class Weapon : MonoBehaviour
 			break;
 		case GUN_TYPE.FLAME:
 			// Integer Random.Range gives 0 to 3, so the spread is -30°, -15°, 0° or 15°.
-			float z = UnityEngine.Random.Range (0, 4);
-			Bullet bulletn = (Bullet)Instantiate (bulletPrefab, muzzleTransform.position + transform.right * (z - 2) * 0.5f, Quaternion.Euler (transform.eulerAngles + new Vector3 (0, 0, (z - 2) * 15)));
+			float spread = UnityEngine.Random.Range (0, 4);
+			Bullet flameBullet = Instantiate (bulletPrefab, muzzleTransform.position + transform.right * (spread - 2) * 0.5f, Quaternion.Euler (transform.eulerAngles + new Vector3 (0, 0, (spread - 2) * 15)));
 			
 			if (holder != null) {
-				bulletn.shooter = holder.part.stickman;
-				bulletn.SetVelocity ();
-				bulletn.damage = damage;
+				flameBullet.shooter = holder.part.stickman;
+				flameBullet.SetVelocity ();
+				flameBullet.damage = damage;
 				
 			}
 			break;
@@ -391,7 +391,7 @@ public class Weapon : MonoBehaviour
 			bulletAttach.gameObject.SetActive (true);
 			bulletAttach.damage = damage;
 			laserAttacking = true;
-			timeDelayZ = attackDelay;
+			roundTimeLeft = attackDelay;
 			break;
 		}
 
@@ -438,19 +438,19 @@ public class Weapon : MonoBehaviour
 			return;
 		}
 		
-		Vector3 temp = scler.localScale;
-		float tempZ = transform.eulerAngles.z;
+		Vector3 scale = scaler.localScale;
+		float angleZ = transform.eulerAngles.z;
 		// Maps 0 to 360 onto -180 to 180.
-		if (tempZ > 180) {
-			tempZ -= 360;
+		if (angleZ > 180) {
+			angleZ -= 360;
 		}
-		if (tempZ > zScale && tempZ < 180 - zScale) {
-			temp.x = Mathf.Abs (temp.x);
-		} else if (tempZ < -zScale && tempZ > -(180 - zScale)) {
-			temp.x = Mathf.Abs (temp.x) * -1;
+		if (angleZ > flipDeadZone && angleZ < 180 - flipDeadZone) {
+			scale.x = Mathf.Abs (scale.x);
+		} else if (angleZ < -flipDeadZone && angleZ > -(180 - flipDeadZone)) {
+			scale.x = Mathf.Abs (scale.x) * -1;
 		}
 		
-		scler.localScale = temp;
+		scaler.localScale = scale;
 	}
 	#endregion
 }
