@@ -101,8 +101,6 @@ public class HeroData {
     }
     public override string ToString()
     {
-        string st;
-        st = string.Format("{0}:{1}:{2}",id,healthLevel,damageLevel);
-        return st;
+        return string.Format("{0}:{1}:{2}",id,healthLevel,damageLevel);
     }
 }

@@ -185,33 +185,19 @@ public class LuckySpinUI : MonoBehaviour
         {
             GameData.instance.Coin -= spinPrice;
             StartSpin();
-            try
-            {
-            }
-            catch(Exception)
-            {
-
-            }
         }
     }
 
     public void SpinWithVideo() {
         if (spinning)
             return;
-        FindObjectOfType<ButtonAD>().OnClick(3);
+        FindObjectOfType<ButtonAD>().OnClick((int)ClickType.T3);
     }
 
     public void callsuccessspinwithvideo()
     {
         ExecuteOnMainThread.Enqueue(() => {
             StartSpin();
-            try
-            {
-            }
-            catch (Exception)
-            {
-
-            }
         });
     }
 
@@ -232,13 +218,6 @@ public class LuckySpinUI : MonoBehaviour
             // The turn is used up before the spin starts, so a second tap finds none left.
             freespinturns -= 1;
             StartSpin(true);
-            try
-            {
-            }
-            catch (Exception)
-            {
-
-            }
         }
     }
 

@@ -22,7 +22,7 @@ public class HyperbitLoopScript : MonoBehaviour {
 	/// </summary>
 	IEnumerator EffectLoop(){
 		//Instantiate effect
-		GameObject effectPlayer = Instantiate(chosenEffect,transform.position,transform.rotation) as GameObject;
+		GameObject effectPlayer = Instantiate(chosenEffect,transform.position,transform.rotation);
 		//Wait for x seconds
 		yield return new WaitForSeconds(loopTimeLimit);
 		//Destroy effect created
