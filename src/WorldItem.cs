@@ -34,13 +34,13 @@ public class WorldItem : MonoBehaviour
 		float oldscale = transform.localScale.x;
 		// Scale is clamp(500 - |x|·360, 250, 500) / 500. x = 0 gives 1, x = 0.5 gives 0.64, and
 		// |x| ≥ 0.7 gives 0.5.
-		float d = Mathf.Abs (transform.position.x) * scaleUp;
-		float a = Mathf.Clamp (scaleDistance - d, 250, 500);
-		float b = a / scaleDistance;
-		transform.localScale = Vector3.one * b;
+		float shrink = Mathf.Abs (transform.position.x) * scaleUp;
+		float size = Mathf.Clamp (scaleDistance - shrink, 250, 500);
+		float scale = size / scaleDistance;
+		transform.localScale = Vector3.one * scale;
 
 		//active world drag sound
-		if (b > 0.75f && oldscale <= 0.75f) {
+		if (scale > 0.75f && oldscale <= 0.75f) {
 			GameMusicPlayer.instance.PlayDragSound ();
 		}
 
@@ -103,9 +103,9 @@ public class WorldItem : MonoBehaviour
 		ExecuteOnMainThread.Enqueue (() => {			
 			GameConfig.instance.TryFreeHero = -1;			
 			GameConfig.instance.TryFreeMap = this.id;
-			MenuUI x = GameObject.FindObjectOfType<MenuUI> ();			
-			if (x != null) {				
-				x.LoadGame (GAME_MODE.TRYFREE, id, 0);			
+			MenuUI menu = GameObject.FindObjectOfType<MenuUI> ();			
+			if (menu != null) {				
+				menu.LoadGame (GAME_MODE.TRYFREE, id, 0);			
 			}
 		});		
 	}
