@@ -121,7 +121,7 @@ public class HeroHelpUI : MonoBehaviour {
     public void HelpMeNow()
     {
         // Uses the first ButtonAD found in the scene.
-        FindObjectOfType<ButtonAD>().OnClick(6);
+        FindObjectOfType<ButtonAD>().OnClick((int)ClickType.T6);
     }
     /// <summary>
     /// Hands the chosen hero to GameplayController before calling Restart; showHelpID must already

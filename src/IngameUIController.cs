@@ -905,8 +905,8 @@ public class IngameUIController : MonoBehaviour {
 
     public void BuyWithVideo()
     {
-        // Argument 5 selects the rewarded-video reward that later calls callsuccessbuyheroes.
-        UnityEngine.Object.FindObjectOfType<ButtonAD>().OnClick(5);
+        // T5 selects the rewarded-video reward that later calls callsuccessbuyheroes.
+        UnityEngine.Object.FindObjectOfType<ButtonAD>().OnClick((int)ClickType.T5);
     }
     public void callsuccessbuyheroes()
     {
@@ -1038,8 +1038,7 @@ public class IngameUIController : MonoBehaviour {
 
     private void showCurrentControl()
     {
-        // The Controller is looked up only once here; checking it and then calling the same lookup
-        // again finds it twice.
+        // The Controller is looked up twice: once to check it and once to call it.
         if (FindObjectOfType<Controller>() != null)
         {
             FindObjectOfType<Controller>().ChangeControl();

@@ -91,7 +91,7 @@ public class SaleOffUI : MonoBehaviour
 
   void UnlockSaleOffWithVideo()
   {
-    FindObjectOfType<ButtonAD>().OnClick(7);
+    FindObjectOfType<ButtonAD>().OnClick((int)ClickType.T7);
   }
   public void callsuccesssaleoffwithvideo()
   {
