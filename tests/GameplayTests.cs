@@ -43,7 +43,6 @@ public class GameplayTests : GameTest
         Assert.False(bot.isAlive);
     }
 
-    // Job 12.
     [Fact]
     public void CampaignLevelCountsDownPaysTheKillSavesThreeStarsAndMovesOnThroughWavesAndMaps()
     {
@@ -92,7 +91,6 @@ public class GameplayTests : GameTest
         Assert.Equal("[b]1  3/3", GameObject.Find("lbLevel1").GetComponent<UILabel>().text);
     }
 
-    // Job 13.
     [Fact]
     public void EndlessModeBringsWavesPaysByStageHealsOffersOneContinueThenEndsWithTheBestScore()
     {
@@ -144,7 +142,6 @@ public class GameplayTests : GameTest
         return GameplayController.instance.ingameUI;
     }
 
-    // Job 14.
     [Fact]
     public void FreeTrialEndsAtTheFirstDeathThenSellsTheHeroOrTheWorld()
     {
@@ -185,7 +182,6 @@ public class GameplayTests : GameTest
         ToMenu();
     }
 
-    // Job 15.
     [Fact]
     public void SecondLossOnALevelOffersAHeroThatPlaysTheNextGameAndIsThenOfferedForSale()
     {
@@ -213,7 +209,6 @@ public class GameplayTests : GameTest
         Assert.False(Data.HasHero(hero));
     }
 
-    // Job 16.
     [Fact]
     public void PauseStopsTimeAndTheSoundMusicAndParticleSettingsAreKept()
     {
@@ -242,7 +237,6 @@ public class GameplayTests : GameTest
         Assert.False(GameConfig.instance.Particles);
     }
 
-    // Job 17.
     [Fact]
     public void ButtonsMoveJumpAndDropAndTheControlSchemeCycles()
     {
@@ -284,7 +278,6 @@ public class GameplayTests : GameTest
         Assert.False(ui.dropButton.activeSelf);
     }
 
-    // Job 18.
     [Fact]
     public void WeaponsArePickedOnTouchHitWhileSwungFireTheirShotsAndWaitBeforeARepick()
     {
@@ -343,7 +336,6 @@ public class GameplayTests : GameTest
         return Data.HealBooster + Data.ShieldBooster + Data.BuffBooster + Data.WeaponBooster;
     }
 
-    // Job 19.
     [Fact]
     public void BoosterPanelShopKillWeaponAndSupplyBoxesHitOrTappedPayTheirReward()
     {
@@ -406,7 +398,6 @@ public class GameplayTests : GameTest
         return shown;
     }
 
-    // Job 20.
     [Fact]
     public void RateDialogOpensEveryThirdGameUntilRatedOrRefused()
     {
@@ -437,7 +428,6 @@ public class GameplayTests : GameTest
         Assert.Equal("---", Games(3));
     }
 
-    // Job 21.
     [Fact]
     public void InGameLabelsShowTheChosenLanguageTexts()
     {
@@ -455,7 +445,6 @@ public class GameplayTests : GameTest
         Assert.Equal("[b]Do you like this game?", lang.lbliketitle.text);
     }
 
-    // Job 22.
     [Fact]
     public void SlowMotionLastsItsScaledDurationAndFreezeAndNormalSetTheTimeScale()
     {
@@ -481,7 +470,6 @@ public class GameplayTests : GameTest
         return Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
     }
 
-    // Job 23.
     [Fact]
     public void EffectsLoopRotateFadeAnimateWidgetsScrollWaterAndRaiseDustWithASound()
     {

@@ -2,7 +2,7 @@ using AIThongMinhVaiCaLoz;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1-11 of design.md section 7: the start, the menu and its pop-ups, the shop and the ad placements.</summary>
+/// <summary>The start, the menu and its pop-ups, the shop and the ad placements.</summary>
 public class MenuTests : GameTest
 {
     static readonly Color TabShown = new Color32(255, 253, 0, 255);

@@ -4,7 +4,7 @@ using AIThongMinhVaiCaLoz;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 8's rule tests: the rules the jobs rest on, related cases grouped.</summary>
+/// <summary>The rules the game's features rest on, related cases grouped.</summary>
 public class RuleTests : GameTest
 {
     /// <summary>A seed after which the first Random.Range(0, max) gives value.</summary>
@@ -32,7 +32,7 @@ public class RuleTests : GameTest
         Data.SaveStar(0, 0, 2);
         Data.SaveStar(0, 0, 1);
         Data.SaveStar(1, 1, 3);
-        // A saved hero with health level 2 and damage level 1 (no job of this port raises levels).
+        // A saved hero with health level 2 and damage level 1 (nothing in the game raises levels).
         PlayerPrefs.SetString("Heroes", "3:2:1");
         Data.UnlockHero(5);
         Data.Coin = 250;
