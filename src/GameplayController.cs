@@ -471,11 +471,11 @@ public class GameplayController : MonoBehaviour
     {
         if (GameConfig.instance.SelectingMode == GAME_MODE.ADVENTURE || GameConfig.instance.SelectingMode == GAME_MODE.TRYFREE)
         {
-            bgSpr.sprite2D = gameBGSprites[(int)mapController.usingPrefab.prefabWorld];
+            bgSpr.sprite2D = gameBGSprites[mapController.usingPrefab.prefabWorld];
         }
         else
         {
-            bgSpr.sprite2D = gameBGSprites[(int)endlessModeData.usingPrefab.prefabWorld];
+            bgSpr.sprite2D = gameBGSprites[endlessModeData.usingPrefab.prefabWorld];
         }
     }
 
