@@ -878,12 +878,7 @@ public class GameplayController : MonoBehaviour
     Transform GetSpawnPosition(List<Transform> tList, bool empty)
     {
         Transform chosenTransform = null;
-        if (empty)
-        {
-            // With empty set, any point is taken, whether or not it is occupied.
-            chosenTransform = tList[UnityEngine.Random.Range(0, tList.Count)];
-        }
-        else
+        if (!empty)
         {
             tList.Shuffle();
             foreach (var item in tList)
@@ -907,11 +902,12 @@ public class GameplayController : MonoBehaviour
                     break;
                 }
             }
-
-            // When every point lies within 8 units of a stickman, any point is taken, as with empty.
-            if (chosenTransform == null)
-                chosenTransform = tList[UnityEngine.Random.Range(0, tList.Count)];
         }
+
+        // With empty set, or when every point lies within 8 units of a stickman, any point is taken,
+        // whether or not it is occupied.
+        if (chosenTransform == null)
+            chosenTransform = tList[UnityEngine.Random.Range(0, tList.Count)];
 
         return chosenTransform;
     }
