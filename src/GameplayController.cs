@@ -1339,14 +1339,6 @@ public class GameplayController : MonoBehaviour
             c.currentStickmanMovement = stickman.movement;
             controlStickman = stickman;
             stickman.ShowPlayer();
-
-            // For the player, the hp argument sets the health unless a hero skin set its
-            // level-based health above.
-            if (skin == -1)
-            {
-                stickman.maxHealth = hp;
-                stickman.currentHealth = hp;
-            }
         }
         else
         {
